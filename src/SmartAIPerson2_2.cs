@@ -302,7 +302,7 @@ public class SmartAIPerson2_2 : MonoBehaviour
 			if(waypoints.Count>0){
 				waypoints.Clear();			
 			}
-			nextWaypointPosition = transform.InverseTransformPoint(new Vector3(playerobj.transform.position.x, transform.position.y, playerobj.transform.position.z));
+			nextWaypointPosition = new Vector3(playerobj.transform.position.x, transform.position.y, playerobj.transform.position.z);
 		}else if(followplayer){
 			if(waypoints.Count==0){
 				waypoints.Add(playerobj.transform.position);	

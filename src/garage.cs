@@ -1,0 +1,6 @@
+using UnityEngine;
+using System.Collections;
+
+public class garage : MonoBehaviour {
+	public static int carid;
+}
