@@ -49,6 +49,7 @@ namespace UnityEngine {
 			public float due;
 		}
 		internal static List<Routine> routines = new List<Routine>();
+		static long steps;
 
 		public static void Run(float seconds){
 			for(int step = Mathf.RoundToInt(seconds / Time.deltaTime); step > 0; step--){
@@ -67,7 +68,7 @@ namespace UnityEngine {
 				foreach(Rigidbody body in objects.Where(g => g.activeSelf).SelectMany(g => g.components.OfType<Rigidbody>())){
 					body.transform.position += body.velocity * Time.deltaTime;
 				}
-				Time.time += Time.deltaTime;
+				Time.time = ++steps * Time.deltaTime;
 				foreach(Routine r in routines.Where(r => r.due <= Time.time + 0.001f).ToList()){
 					if(!routines.Remove(r)){ continue; }
 					GameObject owner = r.owner.gameObject;

@@ -80,14 +80,13 @@ namespace UnityEngine {
 			if(g != null){
 				Engine.objects.Remove(g);
 				g.transform.parent = null;
-				foreach(Transform child in g.transform.children.ToList()){ Destroy(child.gameObject); }
 			}
 		}
 		public static Object Instantiate(Object original){ return new GameObject(original.name + "(Clone)"); }
 	}
 
 	public class GameObject : Object {
-		public string tag = "Untagged";
+		public string tag;
 		public int layer;
 		public bool activeSelf = true;
 		public Transform transform;
