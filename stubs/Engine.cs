@@ -34,9 +34,9 @@ namespace UnityEngine {
 			}
 		}
 		// Calls the behaviour's own method of that name, if it has one, as Unity sends its messages.
-		internal object Call(string methodName){
-			MethodInfo method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes);
-			return method == null ? null : method.Invoke(this, null);
+		internal object Call(string methodName, params object[] args){
+			MethodInfo method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			return method == null ? null : method.Invoke(this, args);
 		}
 	}
 

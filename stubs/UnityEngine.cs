@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine {
 	public struct Vector3 {
@@ -106,10 +105,7 @@ namespace UnityEngine {
 		public T GetComponent<T>() where T : Component { return components.OfType<T>().FirstOrDefault(); }
 		public void SetActive(bool value){ activeSelf = value; }
 		public void SendMessage(string methodName, object value){
-			foreach(MonoBehaviour behaviour in components.OfType<MonoBehaviour>().ToList()){
-				MethodInfo method = behaviour.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-				if(method != null){ method.Invoke(behaviour, new object[] { value }); }
-			}
+			foreach(MonoBehaviour behaviour in components.OfType<MonoBehaviour>().ToList()){ behaviour.Call(methodName, value); }
 		}
 	}
 
@@ -187,11 +183,12 @@ namespace UnityEngine {
 		// The nearest sphere in the mask's layers that the ray enters within maxDistance.
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask){
 			hitInfo = new RaycastHit { distance = maxDistance };
+			Vector3 d = direction.normalized;
 			bool hit = false;
 			foreach(GameObject g in Engine.objects.Where(g => g.activeSelf && (layerMask & 1 << g.layer) != 0)){
 				foreach(Collider c in g.components.OfType<Collider>()){
 					Vector3 toCenter = c.transform.position - origin;
-					float along = Vector3.Dot(toCenter, direction.normalized);
+					float along = Vector3.Dot(toCenter, d);
 					float disc = along * along - Vector3.Dot(toCenter, toCenter) + c.radius * c.radius;
 					float distance = along - (float)Math.Sqrt(Math.Max(disc, 0));
 					if(disc >= 0 && distance >= 0 && distance <= hitInfo.distance){
