@@ -181,8 +181,7 @@ public class SmartAIPerson2_2 : MonoBehaviour
 				updatesteps=orgupdatesteps;
 				steeringSharpness=orgsteeringSharpness;
 				gamedata.wantedlvl+=2;
-				float tempvar=(float)gamedata.wantedlvl/100.0f;
-				GameObject.Find("wantedbar").GetComponent<UIProgressBar>().value=tempvar;
+				GameObject.Find("wantedbar").GetComponent<UIProgressBar>().value=gamedata.wantedlvl/100.0f;
 				StartCoroutine(GameObject.Find("missionmanager").GetComponent<missionmanager>().addroundmoney(50,null,false,true,"Escaped from chaser!"));
 			
 			}
@@ -220,9 +219,8 @@ public class SmartAIPerson2_2 : MonoBehaviour
 				InvokeRepeating("inRandom", 6.0F, 6.0F);
 				InvokeRepeating("CancelReversing", 5.0F, 5.0F);
 				gamedata.wantedlvl+=2;
-				float tempvar=(float)gamedata.wantedlvl/100.0f;
 				if(GameObject.Find("wantedbar")){
-					GameObject.Find("wantedbar").GetComponent<UIProgressBar>().value=tempvar;
+					GameObject.Find("wantedbar").GetComponent<UIProgressBar>().value=gamedata.wantedlvl/100.0f;
 				}			
 			}
 		}	
