@@ -147,13 +147,11 @@ public class SmartAIPerson2_2 : MonoBehaviour
 			waypoints.Add(playerobj.transform.position);
 			currentWaypoint=startwaypoint;
 		}else{
-			int i=0;
 			waypoints.Clear();
 			currentWaypoint=startwaypoint;
 			foreach(Transform child in way.transform)
 			{
 				waypoints.Add(child.position);
-				i++;
 			}
 			Navigation();
 		}
@@ -360,7 +358,6 @@ public class SmartAIPerson2_2 : MonoBehaviour
 
 	void inRandom(){
 		if(followplayer || isescaper){
-			Vector3 tempvalue = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, transform.localEulerAngles.z);
 			randomRange = Random.Range(-0.3f,0.3f);
 		}
 	}
