@@ -36,7 +36,7 @@ public class SmartAIPerson2_2 : MonoBehaviour
 	private GameObject[] GUIs;
 	private GameObject rays;
 	private float[] totalN;
-	Vector3 nextWaypointPosition= new Vector3(0f,0f,0f);
+	Vector3 nextWaypointPosition= Vector3.zero;
 	public bool GUIenabled = false;
 	public bool agressive;
 	bool run=true;
@@ -381,7 +381,7 @@ public class SmartAIPerson2_2 : MonoBehaviour
 		bool wideFrontLeft=false;
 		bool wideFrontRight=false;
 		
-		Vector3 rayDirection = transform.TransformDirection (new Vector3(0.0f, 0.0f, 1.0f));
+		Vector3 rayDirection = transform.TransformDirection (Vector3.forward);
 		
 		RaycastHit rayHit;
 		
