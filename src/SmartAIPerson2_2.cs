@@ -243,11 +243,11 @@ public class SmartAIPerson2_2 : MonoBehaviour
 	void FixedUpdate () {
 		nextstep++;
 		if(updatesteps<=nextstep && playerobj!=null){
-			Vector3 tvector=(transform.position - playerobj.transform.position).normalized;
+			Vector3 fromPlayer=(transform.position - playerobj.transform.position).normalized;
 			distan=Vector3.Distance(gameObject.transform.position,playerobj.transform.position);
-			if(Vector3.Dot (tvector, playerobj.transform.forward) < 0.0f && distan>45f && !followplayer && !isescaper){
+			if(Vector3.Dot (fromPlayer, playerobj.transform.forward) < 0.0f && distan>45f && !followplayer && !isescaper){
 				StartCoroutine("makemeremove");
-			}else if(distan>160f && !isescaper || followplayer && Vector3.Dot (tvector, playerobj.transform.forward) < 0.0f && distan>120f && !isescaper){
+			}else if(distan>160f && !isescaper || followplayer && Vector3.Dot (fromPlayer, playerobj.transform.forward) < 0.0f && distan>120f && !isescaper){
 				StartCoroutine("makemeremove");
 			}else{
 				nextstep=0f;
@@ -307,12 +307,12 @@ public class SmartAIPerson2_2 : MonoBehaviour
 		}else if(waypoints.Count>(currentWaypoint)){
 			nextWaypointPosition = new Vector3(waypoints[currentWaypoint].x, transform.position.y, waypoints[currentWaypoint].z);
 		}
-		Vector3 tempvar=nextWaypointPosition;
-		tempvar.y=transform.position.y;
-		Vector3 dir = tempvar - transform.position;
+		Vector3 target=nextWaypointPosition;
+		target.y=transform.position.y;
+		Vector3 dir = target - transform.position;
 		transform.LookAt(nextWaypointPosition);
 		
-		Debug.Log("nway "+nextWaypointPosition+" "+dir+" "+tempvar+" "+transform.position);
+		Debug.Log("nway "+nextWaypointPosition+" "+dir+" "+target+" "+transform.position);
 		if(run){
 			charaCtrl.Move(dir.normalized*runspeed * Time.deltaTime);
 		}
