@@ -134,7 +134,7 @@ namespace UnityEngine {
 			}
 		}
 		public Vector3 localPosition { set { position = parent == null ? value : parent.TransformPoint(value.x, value.y, value.z); } }
-		public Vector3 forward { get { return TransformDirection(new Vector3(0, 0, 1)); } }
+		public Vector3 forward { get { return TransformDirection(Vector3.forward); } }
 		public Vector3 up { get { return Vector3.up; } }
 		public void LookAt(Vector3 worldPosition){
 			Vector3 d = worldPosition - position;
